@@ -1,0 +1,22 @@
+using System;
+using System.Web;
+using VALRELIO.Runtime.Common.Context;
+
+namespace VALRELIO.Auth.Action
+{
+    class AuthContextAdapter : ISessionContextAdapter
+    {
+        public string GetSessionKey()
+        {
+            // Each call returns a new random key, so keys are never reused across calls.
+            return Guid.NewGuid().ToString();
+        }
+
+        public string UserID { get; set; }
+        public SessionContext GetSessionContext()
+        {
+            // Locale 2052 is fixed, and each context gets a new random id.
+            var ctx = new SessionContext(UserID,2052,Guid.NewGuid().ToString());return ctx;
+        }
+    }
+}
