@@ -1,7 +1,6 @@
 using VALRELIO.Auth.Biz;
 using VALRELIO.Auth.Biz.Fn.Per.Entities;
 using VALRELIO.Auth.Biz.Fn.Res.Entities;
-using VALRELIO.Auth.Biz.Fn.Res.Services;
 using VALRELIO.Auth.Biz.Fn.Services;
 using VALRELIO.Auth.Biz.Services;
 using VALRELIO.Auth.Biz.Entities;

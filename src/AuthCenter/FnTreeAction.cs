@@ -2,13 +2,11 @@ using VALRELIO.Auth.Biz.Fn.Entities;
 using VALRELIO.Auth.Biz.Fn.Services;
 using VALRELIO.Auth.Biz.Fn.Tpl.Entities;
 using VALRELIO.Auth.Biz.Fn.Tpl.Services;
-using VALRELIO.Auth.Biz.Org.Services;
 using VALRELIO.Runtime.Biz;
 using VALRELIO.Runtime.Biz.Query;
 using VALRELIO.Runtime.Biz.Service;
 using VALRELIO.Services.Common.Entities;
 using VALRELIO.Services.Common.Services;
-using VALRELIO.Runtime.WebUI.UIEntity;
 using System.Collections.Generic;
 using VALRELIO.Auth.Action.RegCenter;
 namespace VALRELIO.Auth.Action.AuthCenter

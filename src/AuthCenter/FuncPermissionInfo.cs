@@ -9,16 +9,13 @@ using VALRELIO.Auth.Biz.Entities;
 using VALRELIO.Auth.Biz.FnRes.Entities;
 using VALRELIO.Auth.Biz.Quary;
 using VALRELIO.Auth.Biz.Services;
-using VALRELIO.Auth.Core.Res;
 using VALRELIO.Auth.Serialization;
 using VALRELIO.Auth.ViewFormatter;
 
 using VALRELIO.Runtime.Biz;
 using VALRELIO.Runtime.Biz.Query;
 using VALRELIO.Runtime.Biz.Service;
-using VALRELIO.Runtime.Orm;
 using VALRELIO.Runtime.Common;
-using VALRELIO.Runtime.Biz.Metadata;
 using VALRELIO.Auth.Biz.Fn.Per.Services;
 using VALRELIO.Auth.Biz.Fn.Per.Entities;
 using VALRELIO.Auth.Biz.FnRes.Entities;
@@ -26,7 +23,6 @@ using VALRELIO.Auth.Biz.Res.Services;
 using VALRELIO.Auth.Biz.Res.Entities;
 using VALRELIO.Auth.Biz.Fn.Services;
 using VALRELIO.Auth.Core.Cache;
-using VALRELIO.Auth.Biz.Fn.Res.Services;
 
 namespace VALRELIO.Auth.Action.AuthCenter
  {

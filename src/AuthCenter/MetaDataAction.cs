@@ -23,7 +23,6 @@ using System.Collections;
 using VALRELIO.Runtime.Biz.Service;
 using VALRELIO.Services.Lang;
 using VALRELIO.Runtime.Common.Context;
-using VALRELIO.Org.Biz;
 using VALRELIO.Org.Entities;
 
 namespace VALRELIO.Auth.Action.AuthCenter

@@ -10,6 +10,7 @@ using VALRELIO.Auth.Core.Adapter;
 using VALRELIO.Auth.Adapter.DataClient;
 using System.Text;
 using VALRELIO.Auth.Serialization;
+using VALRELIO.Auth.ViewFormatter;
 
 namespace VALRELIO.Auth.Action.AuthCenter
 {

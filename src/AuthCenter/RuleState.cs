@@ -1,11 +1,6 @@
 using System;
 using VALRELIO.Runtime.Biz.Query;
-using VALRELIO.Auth.Biz.Auth.Services;
-using VALRELIO.Auth.Biz.Auth.Entities;
 using VALRELIO.Runtime.Biz.Service;
-using VALRELIO.Runtime.UIComponents;
-using VALRELIO.Auth.Action.CheckNode;
-using VALRELIO.Auth.Biz.Org.Services;
 
 
 namespace VALRELIO.Auth.Action.AuthCenter

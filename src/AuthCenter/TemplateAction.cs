@@ -204,7 +204,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
             {
                 EntityDescript stru = new EntityDescript();
                 EntityDescript desc = Serialization.JsonSerializer.ToObject(stru, rst.Resource.Descript);
-                TemplateRuleDetais details = new TemplateRuleDetais()
+                TemplateRuleDetais orgDetails = new TemplateRuleDetais()
                 {
                     PageAble = false,
                     TreeAble = true,
@@ -216,9 +216,9 @@ namespace VALRELIO.Auth.Action.AuthCenter
 
                 // Script functions are added for org resources whatever ScriptEnable says, unlike
                 // the general branch below, which adds them only when it is true.
-                details.VariableList.AddRange(metaSvc.GetScriptFunctions(rst.Resource.AdapterType, rst.Resource.Descript));
+                orgDetails.VariableList.AddRange(metaSvc.GetScriptFunctions(rst.Resource.AdapterType, rst.Resource.Descript));
 
-                return details;
+                return orgDetails;
             }
             #endregion
 

@@ -1,24 +1,20 @@
-using VALRELIO.Auth.Biz.Ent.Query;
 using VALRELIO.Auth.Biz.Fn.Entities;
 using VALRELIO.Auth.Biz.Fn.Services;
 using VALRELIO.Auth.Biz.Res.Entities;
 using VALRELIO.Auth.Biz.Res.Services;
-using VALRELIO.Auth.Core.Data;
-using VALRELIO.Runtime.Biz.Exceptions;
 using VALRELIO.Runtime.Biz.Query;
 using VALRELIO.Runtime.Biz.Service;
 using VALRELIO.Runtime.WebUI.Controllers;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using VALRELIO.Runtime.Biz.Ent.Exceptions;
 using VALRELIO.Auth.Biz.Entities;
 using VALRELIO.Auth.Biz.Services;
-using VALRELIO.Services.Identification;
 using VALRELIO.Services.Common.Services;
 using VALRELIO.Services.Common.Entities;
 using VALRELIO.Auth.ViewFormatter;
 using VALRELIO.Auth.Core.Adapter;
+using VALRELIO.Runtime.Common.Context;
 
 namespace VALRELIO.Auth.Action.RegCenter
 {

@@ -1,7 +1,5 @@
-using VALRELIO.Auth.Biz.Ent.Query;
 using VALRELIO.Auth.Biz.Entities;
 using VALRELIO.Auth.Biz.Services;
-using VALRELIO.Runtime.Biz.Exceptions;
 using VALRELIO.Runtime.Biz.Query;
 using VALRELIO.Runtime.Biz.Service;
 using VALRELIO.Runtime.WebUI.Controllers;

@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using VALRELIO.Runtime.Action;
 
 using VALRELIO.Auth.Biz.Res.Services;
 using VALRELIO.Auth.Biz.Res.Entities;

@@ -8,15 +8,12 @@ using System.Text;
 using VALRELIO.Auth.Biz.Fn.Entities;
 using VALRELIO.Runtime.Biz.Service;
 using VALRELIO.Auth.Biz.Fn.Services;
-using VALRELIO.Auth.Action.CheckNode;
 using VALRELIO.Auth.Action.RegCenter;
 using VALRELIO.Auth.Biz.Res.Entities;
-using VALRELIO.Auth.Entity;
 using VALRELIO.Auth.Adapters.Internal;
 using VALRELIO.Auth.Adapter.Auth;
 using System.Web;
 using VALRELIO.Runtime.WebUI.Controllers;
-using VALRELIO.Runtime.Action;
 
 
 
