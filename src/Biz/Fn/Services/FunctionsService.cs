@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALRELIO.Auth.Biz.Entities;
 using VALRELIO.Auth.Biz.Fn.Entities;
+using VALRELIO.Runtime.Biz.Query;
 using VALRELIO.Runtime.Biz.Service;
 
 namespace VALRELIO.Auth.Biz.Fn.Services
@@ -13,7 +17,7 @@ namespace VALRELIO.Auth.Biz.Fn.Services
 
         public FuncQueryItem[] GetReleVantFunctions(long[] ids)
         {
-            throw new NotImplementedException();
+            return Items(GetEntityList(new Criteria().SetFilter(Filter.In("FunctionId", ids))));
         }
 
         public void BatchUpdateGroupName(long[] ids, long groupId)
@@ -28,12 +32,25 @@ namespace VALRELIO.Auth.Biz.Fn.Services
 
         public FuncQueryItem[] QueryByFullCodes(string[] FullCodes)
         {
-            throw new NotImplementedException();
+            return Items(GetList().Where(f => FullCodes.Any(code => f.FullCode == code || f.FullCode.StartsWith(code + "."))));
         }
 
         public void BatchRegFunction(Functions[] functions)
         {
             throw new NotImplementedException();
+        }
+
+        static FuncQueryItem[] Items(IEnumerable<Functions> functions)
+        {
+            return functions.Select(f => new FuncQueryItem
+            {
+                id = f.FunctionId,
+                FullCode = f.FullCode,
+                name = f.DisplayName,
+                type = (int)OptType.Funcs,
+                subtype = 1,
+                leaf = true
+            }).ToArray();
         }
     }
 }
