@@ -36,29 +36,77 @@ namespace VALRELIO.Auth.Biz.Services
             };
         }
 
+        /// <summary>
+        /// The rules covering FuncModuleFullCode (all operations, the module, or with ContainChild
+        /// a module under it) whose module codes or user name hold Filter, by Id.
+        /// </summary>
         public IPagedList GetPageListByPoco(FuncPerCondition condition, int pageSize, int pageIndex, bool needCount)
         {
-            throw new NotImplementedException();
+            string code = condition.FuncModuleFullCode, text = condition.Filter;
+            Dictionary<long, string> names = ServiceFactory.GetService<IDeptService>().GetList().ToDictionary(o => o.ID, o => o.Name);
+            IEnumerable<DispenseRule> rules = GetList().OrderBy(r => r.Id);
+            if (!string.IsNullOrEmpty(code))
+            {
+                rules = rules.Where(r => r.DisOptAll || r.ModuleCodes.Any(c => c == code || condition.ContainChild && c.StartsWith(code + ".")));
+            }
+            if (!string.IsNullOrEmpty(text))
+            {
+                rules = rules.Where(r => r.ModuleCodes.Any(c => c.Contains(text)) || names.TryGetValue(r.UserId, out string name) && name != null && name.Contains(text));
+            }
+            return new PagedList<DispenseRule>(rules, pageSize, pageIndex);
         }
 
+        /// <summary>
+        /// Inserts the rules without an Id and updates the others, all or none.
+        /// </summary>
         public void RegDispense(DispenseRule[] rules)
         {
-            throw new NotImplementedException();
+            EntityStore.Atomic(() => Array.ForEach(rules, SaveChanges));
         }
 
+        /// <summary>
+        /// True when any rule was deleted.
+        /// </summary>
         bool IDispenseRuleService.BatchDelete(long[] ids)
         {
-            throw new NotImplementedException();
+            return BatchDelete(ids) > 0;
         }
 
         public void SetDispenseRange(SetDispenseCmdData data)
         {
-            throw new NotImplementedException();
+            DispenseRange range = GetCurrentDispense();
+            RegDispense(data.UserIds.Select(u => new DispenseRule
+            {
+                UserId = u,
+                DisOptAll = range.DisOptAll,
+                ModuleCodes = range.OptRangeList.Select(m => m.FullCode).ToList(),
+                DisObjectAll = range.DisObjectAll,
+                OrgUnitIds = range.ObjRangeList.Select(o => o.ID).ToList()
+            }).ToArray());
         }
 
+        /// <summary>
+        /// Those of objs that are, or lie under (by the stored ParentID chain), an org unit of the
+        /// current range; all of them with DisObjectAll.
+        /// </summary>
         public OrgUnit[] GetCurrentDispenseOrgUnits(OrgUnit[] objs)
         {
-            throw new NotImplementedException();
+            DispenseRange range = GetCurrentDispense();
+            if (range.DisObjectAll)
+            {
+                return objs;
+            }
+            HashSet<long> roots = new HashSet<long>(range.ObjRangeList.Select(o => o.ID));
+            Dictionary<long, long> parents = ServiceFactory.GetService<IDeptService>().GetList().ToDictionary(o => o.ID, o => o.ParentID);
+            return objs.Where(o =>
+            {
+                HashSet<long> seen = new HashSet<long>();
+                for (long id = o.ID; id != 0 && seen.Add(id); parents.TryGetValue(id, out id))
+                {
+                    if (roots.Contains(id)) return true;
+                }
+                return false;
+            }).ToArray();
         }
     }
 }
