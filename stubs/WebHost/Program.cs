@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Web.Script.Serialization;
 using VALRELIO.Auth.Action;
 using VALRELIO.Auth.Serialization;
@@ -15,8 +16,8 @@ namespace VALRELIO.WebHost
     /// Reads requests one a line, from the file named on the command line or standard input:
     /// "Class.Method [JSON array of arguments]". Class is an action class of src/ (a new instance
     /// each request), a service interface or a service name (through ServiceFactory). Each result
-    /// is written as JSON, an exception as its type and message. Lines starting with # are
-    /// comments.
+    /// is written as JSON (a script as its text), an exception as its type and message. Lines
+    /// starting with # are comments.
     /// </summary>
     public static class Program
     {
@@ -80,6 +81,7 @@ namespace VALRELIO.WebHost
                     continue;
                 }
                 object result = m.Invoke(target, values);
+                if (result is StringBuilder) return result.ToString();
                 var convertible = result as IJavaScriptConvertAble;
                 if (convertible != null && convertible.GetJavaScriptConverter() != null)
                 {

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using VALRELIO.Auth.Biz.Entities;
@@ -18,11 +17,38 @@ namespace VALRELIO.Auth.Adapter.Auth
         public FnGroupInfo FnGroup { get; set; }
 
         /// <summary>
-        /// Builds the function, with its resource and group, from the entity types of assembly.
+        /// Builds the function, with its resource and group, from the entity types of assembly;
+        /// the function and its resource are built-in, the group's resource is the one of
+        /// FnGroup.DataItem.Id.
         /// </summary>
         public object GetRuntimeEntity(Assembly assembly)
         {
-            throw new NotImplementedException();
+            dynamic fn = assembly.CreateInstance("VALRELIO.Auth.Biz.Fn.Entities.Functions");
+            fn.FullCode = FullCode;
+            fn.DisplayName = DisplayName;
+            fn.ModuleCode = ModuleCode;
+            fn.IsBuildin = true;
+            fn.Label = Label;
+            fn.Resource = Resource(assembly, DataItem);
+            dynamic group = assembly.CreateInstance("VALRELIO.Auth.Biz.Fn.Entities.FnGroup");
+            group.Code = FnGroup.Code;
+            group.Name = FnGroup.Name;
+            group.Resource = Resource(assembly, FnGroup.DataItem);
+            group.Resource.ResourceId = FnGroup.DataItem.Id;
+            fn.FnGroup = group;
+            return fn;
+        }
+
+        static dynamic Resource(Assembly assembly, DataItemInfo item)
+        {
+            dynamic res = assembly.CreateInstance("VALRELIO.Auth.Biz.Res.Entities.DataResource");
+            res.Name = item.Name;
+            res.FullCode = item.FullCode;
+            res.AdapterType = item.AdapterType;
+            res.AdapterName = item.AdapterName;
+            res.Descript = item.SerializeStr;
+            res.IsBuildin = true;
+            return res;
         }
     }
 
