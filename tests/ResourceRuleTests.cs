@@ -36,19 +36,21 @@ namespace VALRELIO.Auth.Tests
         }
 
         // Rules 1 and 3 on a value resource of Sales, 2 and 4 on an entity resource of Sales.Orders.
-        void TwoByTwo()
+        long[] TwoByTwo()
         {
-            Assert.Equal(new long[] { 1, 2, 3, 4 }, Reg(Res("Amount", "Sales", "#NumAdapter", null), Res("Modules", "Sales.Orders", "EntityAdapter", Modules)));
+            long[] res = { Res("Amount", "Sales", "#NumAdapter", null), Res("Modules", "Sales.Orders", "EntityAdapter", Modules) };
+            Assert.Equal(new long[] { 1, 2, 3, 4 }, Reg(res));
+            return res;
         }
 
         [Fact]
         public void RegisterMakesARulePerOrgObjectAndResourceButNoneTwice()
         {
-            TwoByTwo();
+            long[] res = TwoByTwo();
             ResourceRule rule = action.GetDetailInfo(3).Rule;
-            Assert.True(rule.ObjID == 2 && rule.ObjType == OguType.User && rule.Resource.ResourceId == 1);
-            Assert.Empty(Reg(1, 2));
-            Assert.Throws<AuthBizException>(() => Reg(1, 99));
+            Assert.True(rule.ObjID == 2 && rule.ObjType == OguType.User && rule.Resource.ResourceId == res[0]);
+            Assert.Empty(Reg(res));
+            Assert.Throws<AuthBizException>(() => Reg(res[0], 99));
         }
 
         [Fact]
