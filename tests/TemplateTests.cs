@@ -79,7 +79,7 @@ namespace VALRELIO.Auth.Tests
             Assert.Null(act.GetEmptyEntity(Res("#NumAdapter")));
             Assert.Throws<KeyNotFoundException>(() => act.GetEmptyEntity(99));
 
-            long a = act.InsertEntity(Tpl("A", res, "1", "9")), b = act.InsertEntity(Tpl("B", res));
+            long a = act.InsertEntity(Tpl("A", res, "1", "99")), b = act.InsertEntity(Tpl("B", res));
             Assert.Equal("1", act.GetEntity(a).DataInfo.Single().Key);
             Assert.True(act.BatchAccredit(new AccreditInfo { RuleIds = new[] { a, b } }, new[] { new TemplateDetails { ObjID = "1" } }));
             Assert.Single(act.GetEntity(b).DataInfo);
