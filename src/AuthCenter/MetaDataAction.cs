@@ -433,7 +433,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
                     descript.AppendFormat("{0}",item.Name);               
                     if (!string.IsNullOrEmpty(item.ContainType))
                     {
-                        descript.AppendFormat("[{0}]",item.ContainType.Equals("#")?MultLanguage["ContainCld"]:"只含下级");
+                        descript.AppendFormat("[{0}]",item.ContainType.Equals("#")?MultLanguage["ContainCld"]:MultLanguage["OnlyContainCld"]);
                     }
                 }
                 descriptInfo = descript.ToString();
