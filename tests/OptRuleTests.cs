@@ -21,7 +21,7 @@ namespace VALRELIO.Auth.Tests
 {
     /// <summary>
     /// Units 1 Head, 2 Sales (in 1), 3 Ann (user in 2), 4 Managers (role group), 5 Boss (role in 4);
-    /// function i on resource i (entity, org, number), group 1 on 1.
+    /// function i on resource i + 6, after the built-in ones (entity, org, number), group 1 on 7.
     /// </summary>
     public class OptRuleTests : StoreTest
     {
@@ -42,10 +42,10 @@ namespace VALRELIO.Auth.Tests
             i = 0;
             foreach (string a in "EntityAdapter OrgAdapter #NumAdapter".Split())
             {
-                new ResourceAction().RegResource(new DataResource { FullCode = a.Replace("OrgAdapter", "#Org.OrgUnit"), AdapterType = a, Descript = a == "OrgAdapter" ? Org : Mods });
-                new AuthFunctionAction().RegFunc(new Functions { DisplayName = "F" + ++i, ModuleCode = i == 1 ? "Sales.Orders" : "Sales", Resource = new DataResource { ResourceId = i } });
+                long res = new ResourceAction().RegResource(new DataResource { FullCode = a.Replace("OrgAdapter", "#Org.OrgUnit"), AdapterType = a, Descript = a == "OrgAdapter" ? Org : Mods });
+                new AuthFunctionAction().RegFunc(new Functions { DisplayName = "F" + ++i, ModuleCode = i == 1 ? "Sales.Orders" : "Sales", Resource = new DataResource { ResourceId = res } });
             }
-            new FnGroupAction().InsertEntity(new FnGroup { Name = "Desk", Code = "Sales.Orders", Resource = new DataResource { ResourceId = 1 } });
+            new FnGroupAction().InsertEntity(new FnGroup { Name = "Desk", Code = "Sales.Orders", Resource = new DataResource { ResourceId = 7 } });
         }
 
         long[] Reg(long[] fns, params long[] units)
@@ -66,7 +66,7 @@ namespace VALRELIO.Auth.Tests
             Assert.Throws<AuthBizException>(() => Reg(new long[] { 2, 9 }, 5));
             Assert.Equal(new long[] { 5, 6 }, Reg(new long[] { 2 }, 5, 4));
 
-            Assert.Equal(new[] { "1|F1|Ann|Head/Sales|O|1", "2|Desk|Ann|Head/Sales|O|1", "3|F1|Sales|Head/Sales|O|1", "4|Desk|Sales|Head/Sales|O|1", "5|F2|Boss|Managers|S|2", "6|F2|Managers||S|2" }, Page(null, false, null));
+            Assert.Equal(new[] { "1|F1|Ann|Head/Sales|O|7", "2|Desk|Ann|Head/Sales|O|7", "3|F1|Sales|Head/Sales|O|7", "4|Desk|Sales|Head/Sales|O|7", "5|F2|Boss|Managers|S|8", "6|F2|Managers||S|8" }, Page(null, false, null));
             Assert.Equal(new[] { 2, 6, 2, 2 }, new[] { Page("Sales", false, ""), Page("Sales", true, null), Page(null, false, "Desk"), Page("Sales.Orders", false, "Ann") }.Select(p => p.Count()));
 
             Assert.True(action.IsFromSameResource(new long[] { 1, 2, 3 }).IsSameRes);
