@@ -47,7 +47,7 @@ namespace VALRELIO.Auth.Biz.Services
             IEnumerable<DispenseRule> rules = GetList().OrderBy(r => r.Id);
             if (!string.IsNullOrEmpty(code))
             {
-                rules = rules.Where(r => r.DisOptAll || r.ModuleCodes.Any(c => c == code || condition.ContainChild && c.StartsWith(code + ".")));
+                rules = rules.Where(r => r.DisOptAll || r.ModuleCodes.Any(condition.HasModule));
             }
             if (!string.IsNullOrEmpty(text))
             {

@@ -88,11 +88,7 @@ namespace VALRELIO.Auth.Biz.Fn.Per.Services
             IEnumerable<OptRule> rules = GetEntityList(criteria);
             if (!string.IsNullOrEmpty(code))
             {
-                rules = rules.Where(r =>
-                {
-                    string m = ModuleCode(r);
-                    return m == code || condition.ContainChild && m != null && m.StartsWith(code + ".");
-                });
+                rules = rules.Where(r => condition.HasModule(ModuleCode(r)));
             }
             IEnumerable<OptRuleQuery> rows = rules.Select(r => Row(r, modules, units));
             if (!string.IsNullOrEmpty(text))

@@ -23,7 +23,7 @@ namespace VALRELIO.Auth.Biz.Res.Per.Services
             IEnumerable<ResourceRule> rules = GetList().OrderBy(r => r.RuleId);
             if (!string.IsNullOrEmpty(code))
             {
-                rules = rules.Where(r => r.Resource.ResModuleRels.Any(m => m.ModuleCode == code || condition.ContainChild && m.ModuleCode != null && m.ModuleCode.StartsWith(code + ".")));
+                rules = rules.Where(r => r.Resource.ResModuleRels.Any(m => condition.HasModule(m.ModuleCode)));
             }
             if (!string.IsNullOrEmpty(text))
             {

@@ -57,7 +57,7 @@ namespace VALRELIO.Auth.Biz.Res.Tpl.Services
             IEnumerable<Template> templates = GetList();
             if (!string.IsNullOrEmpty(code))
             {
-                templates = templates.Where(t => t.Resource != null && t.Resource.ResModuleRels.Any(r => r.ModuleCode == code || condition.ContainChild && (r.ModuleCode ?? "").StartsWith(code + ".")));
+                templates = templates.Where(t => t.Resource != null && t.Resource.ResModuleRels.Any(r => condition.HasModule(r.ModuleCode)));
             }
             if (!string.IsNullOrEmpty(text))
             {
