@@ -17,17 +17,14 @@ namespace VALRELIO.Auth.Action
         #endregion
 
         /// <summary>
-        /// Resolves the service once per controller instance and caches it untyped, so the first T
-        /// requested wins for later calls.
+        /// Resolves the service and caches it untyped; asking for another T resolves that one.
         /// </summary>
         protected T GetService<T>() where T : IStronglyTypedService
         {
-            if (_service == null)
+            if (!(_service is T))
             {
                 _service = ServiceFactory.GetService<T>();
             }
-            // A later call with a different T fails this cast, because the cached instance is the
-            // one created for the first T.
             return (T)_service;
         }
     }

@@ -109,5 +109,21 @@ namespace VALRELIO.Auth.Tests
             Assert.Equal(6, res.GetAllAdapterConfigInfo(true).Length);
             Assert.Equal(3, res.GetDataSourceList().Count);
         }
+
+        class Probe : Action.ActionBase
+        {
+            public T Get<T>() where T : IStronglyTypedService
+            {
+                return GetService<T>();
+            }
+        }
+
+        [Fact]
+        public void ActionsGetEachServiceTheyAskFor()
+        {
+            var probe = new Probe();
+            Assert.NotNull(probe.Get<IModuleTreeService>());
+            Assert.NotNull(probe.Get<Biz.Fn.Services.IFunctionsService>());
+        }
     }
 }
