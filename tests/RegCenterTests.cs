@@ -96,6 +96,7 @@ namespace VALRELIO.Auth.Tests
             Assert.Equal(new[] { a, c }, Ids(res.GetPageList("it", 0, 1, true, false, null)));
             Assert.Equal(new[] { a, b }, Ids(res.GetPageList(null, 0, 1, true, false, "Sales")));
             Assert.Equal(new[] { b }, res.GetPageListFilterByID(null, 0, 1, true, false, "Sales", new[] { b, c }).Entities.Select(r => r.ResourceId));
+            Assert.Equal(new[] { a }, res.GetPageListFilterByID("Orders", 0, 1, true, false, null, null).Entities.Select(r => r.ResourceId));
             Assert.Equal(1, res.BatchRemoveResource(new[] { c, 99 }));
         }
 

@@ -59,12 +59,10 @@ namespace VALRELIO.Auth.Action.RegCenter
         public IPagedList<DataResource> GetPageListFilterByID(string condition,int pageSize,int pageIndex,bool isNeedCount, bool isContainBuildIn, string FullCode,long[] ids)
         {
             List<Filter> f = new List<Filter>();
-            // Condition filters join the group below with And, so a non-empty condition must match
-            // both AdapterName and Name.
+            // A non-empty condition matches AdapterName or Name.
             if (!string.IsNullOrEmpty(condition))
             {
-                f.Add(Filter.Like("AdapterName", condition));
-                f.Add(Filter.Like("Name", condition));
+                f.Add(Filter.Like("AdapterName", condition) | Filter.Like("Name", condition));
             }
             if (!string.IsNullOrEmpty(FullCode))
             {
