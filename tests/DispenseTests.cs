@@ -45,6 +45,9 @@ namespace VALRELIO.Auth.Tests
             Assert.Equal("0", SessionContext.Current.UserID);
             SignIn(7);
             Assert.Equal("7", SessionContext.Current.UserID);
+            string key = SessionContext.Current.Key;
+            SignIn(7);
+            Assert.NotEqual(key, SessionContext.Current.Key);
         }
 
         [Fact]

@@ -64,7 +64,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
                     SessionContext ctx = new SessionContext(
                         model.UserId.ToString(), 
                         2052, 
-                        "TestKey");
+                        Guid.NewGuid().ToString("N"));
 
                     DataContextManager.SetSessionAdapter(new AuthContextAdapter { UserID = model.UserId.ToString() });
                     DataContextManager.SessionContext = ctx;
