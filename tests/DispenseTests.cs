@@ -83,7 +83,7 @@ namespace VALRELIO.Auth.Tests
         [Fact]
         public void RangeIsTheUnionOfRulesAndIsPassedOn()
         {
-            Modules("Sales", "Stock");
+            Modules("Sales", "Stock", "Misc");
             long dept = Unit("Dept", 0), team = Unit("Team", dept), ann = Unit("Ann", team), bob = Unit("Bob", 0);
             var action = new DispenseAction();
             OrgUnit[] units = ServiceFactory.GetService<IDeptService>().GetList().ToArray();
@@ -92,14 +92,20 @@ namespace VALRELIO.Auth.Tests
             action.RegDispense(new[]
             {
                 new DispenseRule { UserId = ann, ModuleCodes = { "Sales" } },
-                new DispenseRule { UserId = ann, ModuleCodes = { "Stock" }, OrgUnitIds = { team } }
+                new DispenseRule { UserId = ann, ModuleCodes = { "Stock" }, OrgUnitIds = { team } },
+                new DispenseRule { UserId = bob, ModuleCodes = { "Misc" } }
             });
             SignIn(ann);
             Assert.Equal(new[] { team, ann }, action.GetCurrentDispenseOrgUnits(units).Select(o => o.ID));
-            Assert.True(action.SetDispenseRange(new SetDispenseCmdData { UserIds = new[] { bob } }, false));
-
+            Assert.True(action.SetDispenseRange(new SetDispenseCmdData { UserIds = new[] { bob } }, true));
             SignIn(bob);
-            DispenseRange range = ServiceFactory.GetService<IDispenseRuleService>().GetCurrentDispense();
+            var svc = ServiceFactory.GetService<IDispenseRuleService>();
+            Assert.Equal(new[] { "Sales", "Stock", "Misc" }, svc.GetCurrentDispense().OptRangeList.Select(m => m.FullCode));
+
+            SignIn(ann);
+            Assert.True(action.SetDispenseRange(new SetDispenseCmdData { UserIds = new[] { bob } }, false));
+            SignIn(bob);
+            DispenseRange range = svc.GetCurrentDispense();
             Assert.False(range.DisOptAll || range.DisObjectAll);
             Assert.Equal(new[] { "Sales", "Stock" }, range.OptRangeList.Select(m => m.FullCode));
             Assert.Equal(new[] { team }, range.ObjRangeList.Select(o => o.ID));

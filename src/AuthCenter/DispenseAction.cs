@@ -73,9 +73,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
         /// <returns>是否成功</returns>
         public bool SetDispenseRange(SetDispenseCmdData data, bool Merge)
         {
-            // Merge is not forwarded, so the service gets the same call whatever the caller
-            // passes.
-            svc.SetDispenseRange(data);
+            svc.SetDispenseRange(data, Merge);
             return true;
         }
 

@@ -72,17 +72,24 @@ namespace VALRELIO.Auth.Biz.Services
             return BatchDelete(ids) > 0;
         }
 
-        public void SetDispenseRange(SetDispenseCmdData data)
+        public void SetDispenseRange(SetDispenseCmdData data, bool merge)
         {
             DispenseRange range = GetCurrentDispense();
-            RegDispense(data.UserIds.Select(u => new DispenseRule
+            EntityStore.Atomic(() =>
             {
-                UserId = u,
-                DisOptAll = range.DisOptAll,
-                ModuleCodes = range.OptRangeList.Select(m => m.FullCode).ToList(),
-                DisObjectAll = range.DisObjectAll,
-                OrgUnitIds = range.ObjRangeList.Select(o => o.ID).ToList()
-            }).ToArray());
+                if (!merge)
+                {
+                    BatchDelete(GetList().Where(r => data.UserIds.Contains(r.UserId)).Select(r => r.Id).ToArray());
+                }
+                RegDispense(data.UserIds.Select(u => new DispenseRule
+                {
+                    UserId = u,
+                    DisOptAll = range.DisOptAll,
+                    ModuleCodes = range.OptRangeList.Select(m => m.FullCode).ToList(),
+                    DisObjectAll = range.DisObjectAll,
+                    OrgUnitIds = range.ObjRangeList.Select(o => o.ID).ToList()
+                }).ToArray());
+            });
         }
 
         /// <summary>

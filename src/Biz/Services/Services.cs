@@ -27,9 +27,10 @@ namespace VALRELIO.Auth.Biz.Services
         DispenseRule GetEntity(long id);
 
         /// <summary>
-        /// Gives the users that data names the current user's range.
+        /// Gives the users that data names the current user's range, added to their own with merge,
+        /// else in its place.
         /// </summary>
-        void SetDispenseRange(SetDispenseCmdData data);
+        void SetDispenseRange(SetDispenseCmdData data, bool merge);
 
         /// <summary>
         /// Those of objs inside the current user's range.
