@@ -114,20 +114,21 @@ namespace VALRELIO.Auth.Tests
         [Fact]
         public void FunctionsAndModulesAreLimitedToTheRange()
         {
-            Modules("Sales", "Sales.Orders", "Stock");
+            Modules("Sales", "Sales.Orders", "Stock", "SalesMan");
             var fns = new AuthFunctionAction();
             long create = fns.RegFunc(new Functions { FullCode = "Sales.Orders.Create", DisplayName = "Create" });
             fns.RegFunc(new Functions { FullCode = "Stock.Count", DisplayName = "Count" });
+            fns.RegFunc(new Functions { FullCode = "SalesMan.Visit", DisplayName = "Visit" });
             System.Func<OptType, IEnumerable<string>> query = ot => fns.Query("", 10, 1, ot).data.Select(i => i.FullCode);
-            Assert.Equal(2, query(OptType.Funcs).Count());
-            Assert.Equal(3, query(OptType.Module).Count());
+            Assert.Equal(3, query(OptType.Funcs).Count());
+            Assert.Equal(4, query(OptType.Module).Count());
 
             long ann = Unit("Ann", 0);
             new DispenseAction().RegDispense(new[] { new DispenseRule { UserId = ann, ModuleCodes = { "Sales" } } });
             SignIn(ann);
             Assert.Equal(new[] { "Sales.Orders.Create" }, query(OptType.Funcs));
             Assert.Equal(new[] { "Sales", "Sales.Orders" }, query(OptType.Module));
-            Assert.Equal(new[] { create }, fns.QueryByFullCodes(new[] { "Sales", "Stock" }).Select(i => i.id));
+            Assert.Equal(new[] { create }, fns.QueryByFullCodes(new[] { "Sales", "Stock", "SalesMan" }).Select(i => i.id));
             Assert.Equal(new[] { create }, fns.GetReleVantFunctions(new[] { create }, new[] { "Stock", "Sales" }).Select(i => i.id));
         }
     }

@@ -238,9 +238,9 @@ namespace VALRELIO.Auth.Action.RegCenter
                         List<Filter> list = new List<Filter>();
                         foreach (ModuleTree mt in dispRange.OptRangeList)
                         {
-                            // Module codes are matched without a trailing dot, so range "A.B" also
-                            // admits the module "A.B" itself and siblings such as "A.BC".
-                            list.Add(Filter.Like("FullCode", mt.FullCode, MatchMode.Begin));
+                            // Range "A.B" admits the module "A.B" itself and those under "A.B.", not "A.BC".
+                            list.Add(Filter.Equal("FullCode", mt.FullCode));
+                            list.Add(Filter.Like("FullCode", string.Format("{0}.", mt.FullCode), MatchMode.Begin));
                         }
 
                         condiFilter &= (Filter)Filter.Group(GroupFilterType.Or, list.ToArray());
@@ -292,10 +292,9 @@ namespace VALRELIO.Auth.Action.RegCenter
                     {
                         if (cDp.OptRangeList.Any(item =>
                             {
-                                // An item is kept when its code and an allowed module code contain
-                                // each other either way, so both ancestors and descendants of the
-                                // range pass. This is a substring test, not a prefix test.
-                                return item.FullCode.Contains(fqit.FullCode) || fqit.FullCode.Contains(item.FullCode);
+                                // An item is kept when its code and an allowed module code are the same or
+                                // one lies under the other, so both ancestors and descendants of the range pass.
+                                return (item.FullCode + ".").StartsWith(fqit.FullCode + ".") || (fqit.FullCode + ".").StartsWith(item.FullCode + ".");
                             }))
                         {
                             list.Add(fqit);
