@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using VALRELIO.Auth.Action.AuthCenter;
 using VALRELIO.Auth.Action.RegCenter;
@@ -8,6 +9,7 @@ using VALRELIO.Auth.Biz.Fn.Tpl.Entities;
 using VALRELIO.Auth.Biz.Res.Entities;
 using VALRELIO.Auth.Biz.Res.Tpl.Entities;
 using VALRELIO.Org.Entities;
+using VALRELIO.Runtime.Common.Context;
 using Xunit;
 
 namespace VALRELIO.Auth.Tests
@@ -96,6 +98,15 @@ namespace VALRELIO.Auth.Tests
             System.Func<long, string> desc = new MetaDataAction().GetTemplateDescriptInfo;
             Assert.Equal("less than 100", desc(act.InsertEntity(num)));
             Assert.Equal("1[with children]", desc(act.InsertEntity(Tpl("O", Res("OrgAdapter", typeof(OrgUnit)), "1"))));
+
+            Template date = Tpl("D", Res("#DateTimeAdapter"));
+            date.TemplateRuleData = "{\"EnableBegin\":true,\"BeginDate\":\"\\/Date(1767268800000)\\/\"}";
+            long d = act.InsertEntity(date);
+            foreach (int lang in new[] { 2052, 1033 })
+            {
+                DataContextManager.SessionContext = new SessionContext("0", lang, string.Empty);
+                Assert.Equal("greater than [" + new System.DateTime(2026, 1, 1).ToString("D", new CultureInfo(lang)) + "]", desc(d));
+            }
         }
 
         [Fact]

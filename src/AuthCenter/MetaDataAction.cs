@@ -328,14 +328,13 @@ namespace VALRELIO.Auth.Action.AuthCenter
         {
             get
             {
-                return (_ci ?? (_ci = new CultureInfo(VALRELIO.Services.Lang.LangContext.CurrentUserPreferenceLanguageID)));
+                return new CultureInfo(VALRELIO.Services.Lang.LangContext.CurrentUserPreferenceLanguageID);
             }
         }
 
         #endregion
 
         private static ResxResourceString _ml;
-        private static CultureInfo _ci;
 
 
         private static string GetDescriptInfo(List<RuleDetails> details, string cdn, DataResource res)

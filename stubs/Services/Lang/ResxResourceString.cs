@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
+using VALRELIO.Runtime.Common.Context;
 
 namespace VALRELIO.Services.Lang
 {
@@ -28,9 +29,12 @@ namespace VALRELIO.Services.Lang
 
     public static class LangContext
     {
+        /// <summary>
+        /// The language of the current session.
+        /// </summary>
         public static int CurrentUserPreferenceLanguageID
         {
-            get { return 2052; }
+            get { return SessionContext.Current.LanguageID; }
         }
     }
 }
