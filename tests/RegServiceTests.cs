@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using VALRELIO.Auth.Action.RegCenter;
 using VALRELIO.Auth.Action.Service;
 using VALRELIO.Auth.Adapter.Auth;
@@ -55,6 +56,8 @@ namespace VALRELIO.Auth.Tests
             int sales = s.IndexOf("N'Sales.Fn'"), stock = s.IndexOf("N'Stock.Fn'");
             Assert.True(0 < sales && sales < stock && stock < s.IndexOf("UPDATE VALRELIO_SEQUENCE"));
             Assert.Contains("N'O''Neil'", s);
+            string declare = s.Substring(s.IndexOf("DECLARE"), s.IndexOf("SET @") - s.IndexOf("DECLARE"));
+            Assert.All(Regex.Matches(declare, @"@\w+[^,]*").Cast<Match>(), m => Assert.Contains(" NUMBER(", m.Value));
         }
     }
 }
