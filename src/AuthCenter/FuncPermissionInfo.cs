@@ -585,8 +585,7 @@ public class MultSelectCfg
        /// <returns></returns>
        static string BuildQueryExp(OptRule rule)
         {
-            // For example, details with ObjIDs 5 and 9 give "$ids:5,9". The trailing comma is
-            // removed.
+            // For example, details with ObjIDs 5 and 9 give "$ids:5,9"; no details give "$ids:".
             StringBuilder sb = new StringBuilder(string.Empty);
             sb.Append("$ids:");
             for (int i = 0; i < rule.OptRuleDetails.Count; i++)
@@ -594,8 +593,10 @@ public class MultSelectCfg
                 sb.Append(rule.OptRuleDetails[i].ObjID);
                 sb.Append(",");
             }
-            // With no details, this strips the colon instead, giving "$ids".
-            sb.Remove(sb.Length - 1, 1);
+            if (rule.OptRuleDetails.Count > 0)
+            {
+                sb.Remove(sb.Length - 1, 1);
+            }
             return sb.ToString();
 
         }

@@ -95,7 +95,10 @@ namespace VALRELIO.Auth.Action.AuthCenter
                 exp.AppendFormat("{0},", rule.ResRuleDetails[i].ObjID);
             }
 
-            exp.Remove(exp.Length - 1, 1);
+            if (rule.ResRuleDetails.Count > 0)
+            {
+                exp.Remove(exp.Length - 1, 1);
+            }
             return exp.ToString();
         }
 

@@ -285,8 +285,11 @@ namespace VALRELIO.Auth.Action.AuthCenter
             }
 
             // Drops the trailing comma, so two details with ObjIDs 5 and 7 give "$ids:5,7". With
-            // no details this removes the colon and gives "$ids".
-            builder.Remove(builder.Length - 1, 1);
+            // no details it gives "$ids:".
+            if (rule.TemplateDetails.Count > 0)
+            {
+                builder.Remove(builder.Length - 1, 1);
+            }
             return builder.ToString();
         }
 
