@@ -328,7 +328,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
         {
             get
             {
-                return new CultureInfo(VALRELIO.Services.Lang.LangContext.CurrentUserPreferenceLanguageID);
+                return CultureInfo.GetCultureInfo(VALRELIO.Services.Lang.LangContext.CurrentUserPreferenceLanguageID);
             }
         }
 
