@@ -18,7 +18,6 @@ using VALRELIO.Runtime.Biz.Service;
 using VALRELIO.Runtime.Common;
 using VALRELIO.Auth.Biz.Fn.Per.Services;
 using VALRELIO.Auth.Biz.Fn.Per.Entities;
-using VALRELIO.Auth.Biz.FnRes.Entities;
 using VALRELIO.Auth.Biz.Res.Services;
 using VALRELIO.Auth.Biz.Res.Entities;
 using VALRELIO.Auth.Biz.Fn.Services;
