@@ -272,7 +272,6 @@ public class MultSelectCfg
                                                                                                              RoleGroup_Name,
                                                                                                      OguType =
                                                                                                          (OguType)
-                                                                                                         (int)
                                                                                                          item.
                                                                                                              ObjectType,
                                                                                                      OptName =

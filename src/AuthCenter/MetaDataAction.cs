@@ -262,7 +262,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
             string descriptInfo = string.Empty;
             var opsvc = VALRELIO.Runtime.Biz.Service.ServiceFactory.GetService<IOptRuleService>();
             var detail = opsvc.GetDetail(optRuleID);
-            if ((AbstractEntity)detail != null)
+            if (detail != null)
             {
                 if (detail.IsAll)
                 {
@@ -270,8 +270,8 @@ namespace VALRELIO.Auth.Action.AuthCenter
                 }
                 else
                 {
-                    var res = ((AbstractEntity)detail.FnGroup == null) ? detail.Functions.Resource : (detail.FnGroup.Resource as DataResource);
-                    if ((AbstractEntity)res != null)
+                    var res = detail.FnGroup == null ? detail.Functions.Resource : detail.FnGroup.Resource;
+                    if (res != null)
                     {
                         List<RuleDetails> details = new List<RuleDetails>();
                         var cc = detail.OptRuleDetails;
@@ -292,10 +292,10 @@ namespace VALRELIO.Auth.Action.AuthCenter
             string descriptInfo = string.Empty;
             var templateService = VALRELIO.Runtime.Biz.Service.ServiceFactory.GetService<VALRELIO.Auth.Biz.Res.Tpl.Services.ITemplateService>();
             var template = templateService.GetDetail(TemplateID);
-            if ((AbstractEntity)template != null)
+            if (template != null)
             {
                 var res = template.Resource;
-                if ((AbstractEntity)res != null)
+                if (res != null)
                 {
                     //获得设置明细
                     List<RuleDetails> details = new List<RuleDetails>();
@@ -340,7 +340,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
         private static string GetDescriptInfo(List<RuleDetails> details, string cdn, DataResource res)
         {
             string descriptInfo = string.Empty;
-            if ((AbstractEntity)res != null)
+            if (res != null)
             {
                 switch (res.AdapterType)
                 {

@@ -202,7 +202,7 @@ namespace VALRELIO.Auth.Action.RegCenter
 
                     // An empty OptRangeList gives an empty Or group; what that matches is decided
                     // by the filter library.
-                    condiFilter &= (Filter)Filter.Group(GroupFilterType.Or, list.ToArray());
+                    condiFilter &= Filter.Group(GroupFilterType.Or, list.ToArray());
                 }
 
                 IPagedList<Functions> temp = _svc.GetPagedEntityList(new Criteria().SetFilter(condiFilter), pageSize, PageIndex, true);
@@ -243,7 +243,7 @@ namespace VALRELIO.Auth.Action.RegCenter
                             list.Add(Filter.Like("FullCode", string.Format("{0}.", mt.FullCode), MatchMode.Begin));
                         }
 
-                        condiFilter &= (Filter)Filter.Group(GroupFilterType.Or, list.ToArray());
+                        condiFilter &= Filter.Group(GroupFilterType.Or, list.ToArray());
                     }
 
                     IPagedList<ModuleTree> temp = ServiceFactory.GetService<IModuleTreeService>().GetPagedEntityList(new Criteria().SetFilter(condiFilter), pageSize, PageIndex, true);
