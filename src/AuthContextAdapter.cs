@@ -16,7 +16,7 @@ namespace VALRELIO.Auth.Action
         public SessionContext GetSessionContext()
         {
             // Locale 2052 is fixed, and each context gets a new random id.
-            var ctx = new SessionContext(UserID,2052,Guid.NewGuid().ToString());return ctx;
+            return new SessionContext(UserID,2052,Guid.NewGuid().ToString());
         }
     }
 }

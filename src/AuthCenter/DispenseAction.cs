@@ -61,8 +61,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
 
         public DispenseRule GetEntity(long id)
         {
-            DispenseRule entity = svc.GetEntity(id);
-            return entity;
+            return svc.GetEntity(id);
         }
 
         /// <summary>

@@ -65,8 +65,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
             criteria.SetFilter(filter);
             // The parameter order here differs from this method's own signature: pageSize is
             // passed before pageIndex.
-            var list = svc.GetPagedEntityList(criteria, pageSize, pageIndex, needCount);
-            return list;
+            return svc.GetPagedEntityList(criteria, pageSize, pageIndex, needCount);
         }
     }
 }

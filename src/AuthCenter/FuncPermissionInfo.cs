@@ -377,11 +377,9 @@ public class MultSelectCfg
            if (info.Adapter.Type.Equals("OrgAdapter"))
            {
 
-              var des= new EntityDescript();
-
               // The descriptor JSON is deserialised into a fresh EntityDescript.
-              var _des = JsonSerializer.ToObject<EntityDescript>(des,info.Adapter.Descript);
-               info.TypeName = _des.TypeName;
+              var desc = JsonSerializer.ToObject(new EntityDescript(),info.Adapter.Descript);
+               info.TypeName = desc.TypeName;
 
            }else
            {
@@ -421,10 +419,8 @@ public class MultSelectCfg
             if (info.Adapter.Type.Equals("OrgAdapter"))
             {
 
-                var des = new EntityDescript();
-
-                var _des = JsonSerializer.ToObject<EntityDescript>(des, info.Adapter.Descript);
-                info.TypeName = _des.TypeName;
+                var desc = JsonSerializer.ToObject(new EntityDescript(), info.Adapter.Descript);
+                info.TypeName = desc.TypeName;
 
             }
             else
@@ -472,8 +468,7 @@ public class MultSelectCfg
             var rule = _svc.GetEntity(RuleID);
             // The rule's detail object ids become a "$ids:" expression that limits the listing to
             // the instances already chosen.
-            var _list = metaAction.GetSelectedDataList(AdapterType, Descript, BuildQueryExp(rule));
-            rst.VisibleMetadata = _list;
+            rst.VisibleMetadata = metaAction.GetSelectedDataList(AdapterType, Descript, BuildQueryExp(rule));
             rst.MetaInfo = metaAction.GetMetaDataInfo(AdapterType, Descript);
             return rst;
         }
@@ -533,9 +528,7 @@ public class MultSelectCfg
            // the descriptor type name.
            if (orgAdapter.Any(item => item.Equals(res.FullCode)))
            {
-               var des = new EntityDescript();
-
-               var _des = JsonSerializer.ToObject<EntityDescript>(des, res.Descript);
+               var desc = JsonSerializer.ToObject(new EntityDescript(), res.Descript);
 
                return new FuncRuleDetailInfo
                {
@@ -543,7 +536,7 @@ public class MultSelectCfg
                    TreeAble = true,
                    PageAble = false,
                    IsScriptFnAble = isFuncComplex,
-                   KeyFied = _des.TypeName
+                   KeyFied = desc.TypeName
                };
            }
            
@@ -564,7 +557,7 @@ public class MultSelectCfg
                }
            }
 
-           FuncRuleDetailInfo _rst = new FuncRuleDetailInfo
+           return new FuncRuleDetailInfo
            {
                Rule = rule,
                KeyFied = keyField,
@@ -572,8 +565,6 @@ public class MultSelectCfg
                PageAble = ctrl != null ? ctrl.PageFormatAble:false,
                IsScriptFnAble = isFuncComplex
            };
-
-           return _rst;
        }
 
        /// <summary>

@@ -148,8 +148,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
                     return new List<AuthResEntity>();
                 }
             }
-            List<AuthResEntity> list = imd.GetScriptFunctions(AdapterType, AdapterDesc).ToList();
-            return list;
+            return imd.GetScriptFunctions(AdapterType, AdapterDesc).ToList();
         }
 
 
@@ -164,10 +163,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
         {
 
 
-            var scriptfns = imd.GetScriptFunctionsByType(FullName);
-
-
-            return scriptfns.ToList();
+            return imd.GetScriptFunctionsByType(FullName).ToList();
         }
 
 
@@ -247,14 +243,12 @@ namespace VALRELIO.Auth.Action.AuthCenter
 
         public List<TreeNodeItem> GetOguRoot(int type)
         {
-            var list = imd.GetOguRoot(type).ToList();
-            return list;
+            return imd.GetOguRoot(type).ToList();
         }
 
         public List<TreeNodeItem> GetOguChild(int type, long id,OguType scene)
         {
-            var list = imd.GetOguChild(type, id,scene).ToList();
-            return list;
+            return imd.GetOguChild(type, id,scene).ToList();
         }
 
         public string GetOptRuleDescriptInfo(long optRuleID)
@@ -266,7 +260,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
             {
                 if (detail.IsAll)
                 {
-                    return descriptInfo = MultLanguage["Unlimited"];
+                    return MultLanguage["Unlimited"];
                 }
                 else
                 {

@@ -51,7 +51,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
             {
                 return new ResRuleDetailInfo { Rule = resourceRule };
             }
-            ResourceController ctrl = VALRELIO.Auth.Action.AuthCenter.MetaDataAction.GetCtrl(resourceRule.Resource.AdapterType, resourceRule.Resource.Descript);
+            ResourceController ctrl = MetaDataAction.GetCtrl(resourceRule.Resource.AdapterType, resourceRule.Resource.Descript);
             bool PageAble = ctrl!=null?ctrl.PageFormatAble:false;
             bool TreeAble = ctrl != null ? ctrl.TreeFormatAble : false;
 
@@ -71,7 +71,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
                     PageAble = false;
                 }
             }
-            ResRuleDetailInfo Rdinfo = new ResRuleDetailInfo
+            return new ResRuleDetailInfo
             {
                 Rule = resourceRule,
                 DataInfo = resourceRule.Resource.AdapterType.Contains("#") ? null : metaAction.GetSelectedDataList(resourceRule.Resource.AdapterType, resourceRule.Resource.Descript,BuildExp(resourceRule)),
@@ -79,11 +79,6 @@ namespace VALRELIO.Auth.Action.AuthCenter
                 PageAble = PageAble,
                 TreeAble = TreeAble
             };
-
-           
-
-
-            return Rdinfo;
         }
 
         private static string BuildExp(ResourceRule rule)

@@ -42,9 +42,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
 
 
             // Only a count is read, so no entities are loaded just to test for existence.
-            var count = svc.GetEntityListCount(new Criteria().SetFilter(f));
-
-            return count > 0;
+            return svc.GetEntityListCount(new Criteria().SetFilter(f)) > 0;
 
         }
 
@@ -99,8 +97,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
             // doesn't resolve to an IQueryEntityService.
             var tSvc = ServiceFactory.GetService("VALRELIO.Auth.Biz.Res.Tpl.TemplateQuery") as IQueryEntityService;
 
-            var list = tSvc.GetPagedEntityList(new Criteria().SetFilter(f), pageSize, PageIndex,true);
-            return list;
+            return tSvc.GetPagedEntityList(new Criteria().SetFilter(f), pageSize, PageIndex,true);
         }
 
 
@@ -151,9 +148,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
         /// <returns></returns>
         public TemplateRuleDetais GetEmptyEntity(long ResKey)
         {
-            Template rulesDetail = svc.GetEmptyEntityByResourceId(ResKey);
-            TemplateRuleDetais details = BuildDetails(rulesDetail);
-            return details;
+            return BuildDetails(svc.GetEmptyEntityByResourceId(ResKey));
         }
 
         /// <summary>
@@ -163,9 +158,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
         /// <returns>模板对象</returns>
         public TemplateRuleDetais GetEntity(long TemplateID)
         {
-            Template rulesTemplate = svc.GetDetail(TemplateID);
-            TemplateRuleDetais details = BuildDetails(rulesTemplate);
-            return details;
+            return BuildDetails(svc.GetDetail(TemplateID));
         }
 
 
@@ -202,8 +195,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
             // TypeName from the JSON in Descript, not a metadata key property.
             if (rst.Resource.AdapterType.Equals("OrgAdapter"))
             {
-                EntityDescript stru = new EntityDescript();
-                EntityDescript desc = Serialization.JsonSerializer.ToObject(stru, rst.Resource.Descript);
+                EntityDescript desc = Serialization.JsonSerializer.ToObject(new EntityDescript(), rst.Resource.Descript);
                 TemplateRuleDetais orgDetails = new TemplateRuleDetais()
                 {
                     PageAble = false,

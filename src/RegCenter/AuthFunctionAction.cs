@@ -81,10 +81,9 @@ namespace VALRELIO.Auth.Action.RegCenter
         public bool IsFromSameResource(long[] ids)
         {
             var entities = _svc.GetEntityList(new Criteria().SetFilter(Filter.In("FunctionId", ids)));
-            var temp = entities.Select(item => item.Resource.ResourceId).Distinct();
             // True only when all found functions share one resource. No matches gives zero
             // resources, so the result is false.
-            return temp.Count() == 1;
+            return entities.Select(item => item.Resource.ResourceId).Distinct().Count() == 1;
 
         }
         /// <summary>
@@ -121,8 +120,7 @@ namespace VALRELIO.Auth.Action.RegCenter
 
             // Merges both sources and removes duplicates by id through FnCompare; the first item
             // seen for each id is kept.
-            List<FuncQueryItem> list = temp.Distinct(new FnCompare()).ToList();
-            return list;
+            return temp.Distinct(new FnCompare()).ToList();
         }
 
 
@@ -206,7 +204,7 @@ namespace VALRELIO.Auth.Action.RegCenter
                 }
 
                 IPagedList<Functions> temp = _svc.GetPagedEntityList(new Criteria().SetFilter(condiFilter), pageSize, PageIndex, true);
-                FuncQueryList fqList = new FuncQueryList()
+                return new FuncQueryList()
                 {
                     pageCount = temp.PageCount,
                     pageIndex = temp.PageIndex,
@@ -221,7 +219,6 @@ namespace VALRELIO.Auth.Action.RegCenter
                         type = (int)OptType.Funcs
                     }).ToList()
                 };
-                return fqList;
             }
             else
             {
@@ -247,7 +244,7 @@ namespace VALRELIO.Auth.Action.RegCenter
                     }
 
                     IPagedList<ModuleTree> temp = ServiceFactory.GetService<IModuleTreeService>().GetPagedEntityList(new Criteria().SetFilter(condiFilter), pageSize, PageIndex, true);
-                    FuncQueryList fqList = new FuncQueryList()
+                    return new FuncQueryList()
                     {
                         pageCount = temp.PageCount,
                         pageIndex = temp.PageIndex,
@@ -262,7 +259,6 @@ namespace VALRELIO.Auth.Action.RegCenter
                             type = (int)OptType.Module
                         }).ToList()
                     };
-                    return fqList;
                 }
             }
             return null;

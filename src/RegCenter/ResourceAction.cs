@@ -44,8 +44,7 @@ namespace VALRELIO.Auth.Action.RegCenter
 
             // First() throws when no resource has that adapter type, so asking for id 0 needs such
             // a row to exist.
-            DataResource res = svc.GetEntityList(criteria).First();
-            return res;
+            return svc.GetEntityList(criteria).First();
         }
         public IWebUIPager GetPageList(string condition, int pageSize, int pageIndex, bool isNeedCount, bool isContainBuildIn, string FullCode)
         {
@@ -79,8 +78,7 @@ namespace VALRELIO.Auth.Action.RegCenter
             {
                 c.SetFilter(master);
             }
-            IPagedList<DataResource> list = this.svc.GetPagedEntityList(c, pageSize, pageIndex, isNeedCount);
-            return list;
+            return this.svc.GetPagedEntityList(c, pageSize, pageIndex, isNeedCount);
         }
 
         public DataResource GetDetail(long id)
@@ -91,8 +89,7 @@ namespace VALRELIO.Auth.Action.RegCenter
             {
                 return GetDefaultResource();
             }
-            DataResource res = this.svc.GetDetail(id);
-            return res;
+            return this.svc.GetDetail(id);
         }
 
         public DataResource GetEntity(long id)
@@ -102,8 +99,7 @@ namespace VALRELIO.Auth.Action.RegCenter
                 // As in GetDetail, id 0 returns the default resource.
                 return GetDefaultResource();
             }
-            DataResource res = this.svc.GetEntity((KeyCriteria<long>)id);
-            return res;
+            return this.svc.GetEntity((KeyCriteria<long>)id);
         }
         public int ModifyResource(DataResource entity)
         {
@@ -126,7 +122,7 @@ namespace VALRELIO.Auth.Action.RegCenter
             IPagedList<DataResource> list = this.svc.GetPagedEntityList(new Criteria().SetFilter(f), pageSize, PageIndex, true);
             // Every row is returned as an unchecked leaf of subtype 1, so the client shows a flat
             // list.
-            ResQueryList rqList = new ResQueryList
+            return new ResQueryList
             {
                 pageCount = list.PageCount,
                 pageIndex = list.PageIndex,
@@ -139,7 +135,6 @@ namespace VALRELIO.Auth.Action.RegCenter
                     subtype = 1
                 }).ToList()
             };
-            return rqList;
         }
 
         public ResQueryItem[] QueryByFullCodes(string[] FullCodes)

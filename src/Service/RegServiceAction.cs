@@ -33,15 +33,13 @@ namespace VALRELIO.Auth.Action.Service
         {
             try
             {
-                Functions function = new Functions();
-                AuthFunctionAction action = new AuthFunctionAction();
                 IFunctionsService fnService = ServiceFactory.GetService<IFunctionsService>();
                 List<Functions> fnlist = new List<Functions>();
                 foreach (FunctionInfo info in infos)
                 {
                     // The assembly of Functions is passed so the runtime entity is built from
                     // types in that assembly.
-                    Functions func = (Functions)info.GetRuntimeEntity(function.GetType().Assembly);
+                    Functions func = (Functions)info.GetRuntimeEntity(typeof(Functions).Assembly);
 
                     // Items without module codes are still registered, just with no module
                     // relations.
