@@ -1,3 +1,4 @@
+using VALRELIO.Auth.Biz.Entities;
 using VALRELIO.Auth.Biz.Fn.Entities;
 using VALRELIO.Auth.Biz.Fn.Services;
 using VALRELIO.Auth.Biz.Fn.Tpl.Entities;
@@ -23,8 +24,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
         public FuncQueryItem[] QueryByFullCode(string FullCode,int ContainType)
         {
             IModuleTreeService tSvc = ServiceFactory.GetService<IModuleTreeService>();
-            // An exact FullCode match on a module yields a single checkable, non-leaf module node
-            // of type 8.
+            // An exact FullCode match on a module yields a single checkable, non-leaf module node.
             var mdls=tSvc.GetEntityList(new Criteria().SetFilter(Filter.Equal("FullCode", FullCode)));
             var rst = new List<FuncQueryItem>();
             if(mdls.Count>0)
@@ -34,7 +34,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
                        {
                            id = md.ID,
                            FullCode = md.FullCode,
-                           type =8,
+                           type = (int)OptType.Module,
                            name = md.Name,
                            leaf = false,
                            checkable = true,
