@@ -522,7 +522,7 @@ public class MultSelectCfg
            if (valAdapter.Any(item => item.Equals(res.AdapterType)))
                return new FuncRuleDetailInfo { Rule = rule };
 
-           bool isFuncComplex =metaSvc.ScriptFnSupported(adapter:res.AdapterType,descript: res.Descript);
+           bool isScriptFnAble =metaSvc.ScriptFnSupported(adapter:res.AdapterType,descript: res.Descript);
 
            // Organisation resources are always shown as a tree without paging, and their key is
            // the descriptor type name.
@@ -535,7 +535,7 @@ public class MultSelectCfg
                    Rule=rule,
                    TreeAble = true,
                    PageAble = false,
-                   IsScriptFnAble = isFuncComplex,
+                   IsScriptFnAble = isScriptFnAble,
                    KeyFied = desc.TypeName
                };
            }
@@ -563,7 +563,7 @@ public class MultSelectCfg
                KeyFied = keyField,
                TreeAble = ctrl != null ? ctrl.TreeFormatAble : false,
                PageAble = ctrl != null ? ctrl.PageFormatAble:false,
-               IsScriptFnAble = isFuncComplex
+               IsScriptFnAble = isScriptFnAble
            };
        }
 

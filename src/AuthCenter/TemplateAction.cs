@@ -173,13 +173,13 @@ namespace VALRELIO.Auth.Action.AuthCenter
         /// <summary>
         /// 构造返回前端模型
         /// </summary>
-        /// <param name="rst">规则</param>
+        /// <param name="template">规则</param>
         /// <returns>细节</returns>
-        private TemplateRuleDetais BuildDetails(Template rst)
+        private TemplateRuleDetais BuildDetails(Template template)
         {
-            // Rst and rst.Resource must be non-null; every branch below reads Resource fields
+            // The template and its Resource must be non-null; every branch below reads Resource fields
             // without checks.
-            string adapter = rst.Resource.AdapterType;
+            string adapter = template.Resource.AdapterType;
 
             // Value adapters yield no template details, so callers get null here and must handle
             // it. The match is exact and case-sensitive against the entries in ValAdapter.
@@ -188,19 +188,19 @@ namespace VALRELIO.Auth.Action.AuthCenter
                 return null;
             }
 
-            bool ScriptEnable = metaSvc.ScriptFnSupported(rst.Resource.AdapterType, rst.Resource.Descript);
+            bool ScriptEnable = metaSvc.ScriptFnSupported(template.Resource.AdapterType, template.Resource.Descript);
 
             #region 组织接口规则
             // Org resources are shown as a tree without paging, and their key field is the
             // TypeName from the JSON in Descript, not a metadata key property.
-            if (rst.Resource.AdapterType.Equals("OrgAdapter"))
+            if (template.Resource.AdapterType.Equals("OrgAdapter"))
             {
-                EntityDescript desc = Serialization.JsonSerializer.ToObject(new EntityDescript(), rst.Resource.Descript);
+                EntityDescript desc = Serialization.JsonSerializer.ToObject(new EntityDescript(), template.Resource.Descript);
                 TemplateRuleDetais orgDetails = new TemplateRuleDetais()
                 {
                     PageAble = false,
                     TreeAble = true,
-                    Rule = rst,
+                    Rule = template,
                     IsScriptFnAble = ScriptEnable,
                     KeyFied = desc.TypeName,
                     VariableList = new List<AuthResEntity>()
@@ -208,19 +208,19 @@ namespace VALRELIO.Auth.Action.AuthCenter
 
                 // Script functions are added for org resources whatever ScriptEnable says, unlike
                 // the general branch below, which adds them only when it is true.
-                orgDetails.VariableList.AddRange(metaSvc.GetScriptFunctions(rst.Resource.AdapterType, rst.Resource.Descript));
+                orgDetails.VariableList.AddRange(metaSvc.GetScriptFunctions(template.Resource.AdapterType, template.Resource.Descript));
 
                 return orgDetails;
             }
             #endregion
 
             #region 普通借口规则
-            IGTPPropertyInfoCollection metaInfo = metaAction.GetMetaDataInfo(rst.Resource.AdapterType, rst.Resource.Descript);
-            var dataInfo = metaAction.GetSelectedDataList(rst.Resource.AdapterType, rst.Resource.Descript, BuildQueryExp(rst));
+            IGTPPropertyInfoCollection metaInfo = metaAction.GetMetaDataInfo(template.Resource.AdapterType, template.Resource.Descript);
+            var dataInfo = metaAction.GetSelectedDataList(template.Resource.AdapterType, template.Resource.Descript, BuildQueryExp(template));
             // ImageTarget, when set, replaces Descript as the target used to find the view
             // control.
-            string tg = string.IsNullOrEmpty(rst.Resource.ImageTarget) ? rst.Resource.Descript : rst.Resource.ImageTarget;
-            var ctrl = MetaDataAction.GetCtrl(rst.Resource.AdapterType, tg);
+            string tg = string.IsNullOrEmpty(template.Resource.ImageTarget) ? template.Resource.Descript : template.Resource.ImageTarget;
+            var ctrl = MetaDataAction.GetCtrl(template.Resource.AdapterType, tg);
 
 
 
@@ -244,7 +244,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
                 MetaInfo = metaInfo,
                 PageAble = ctrl != null ? ctrl.PageFormatAble : false,
                 TreeAble = ctrl != null ? ctrl.TreeFormatAble : false,
-                Rule = rst,
+                Rule = template,
                 IsScriptFnAble = ScriptEnable,
                 KeyFied = KeyField,
                 VariableList = new List<AuthResEntity>()
@@ -254,7 +254,7 @@ namespace VALRELIO.Auth.Action.AuthCenter
 
             if (details.IsScriptFnAble)
             {
-                details.VariableList.AddRange(metaSvc.GetScriptFunctions(rst.Resource.AdapterType, rst.Resource.Descript));
+                details.VariableList.AddRange(metaSvc.GetScriptFunctions(template.Resource.AdapterType, template.Resource.Descript));
 
             }
 
